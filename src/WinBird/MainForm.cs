@@ -145,6 +145,7 @@ namespace WinBird
             }
             catch { }
 
+            this.uBass.Close();
             System.Windows.Forms.Application.Exit();
         }
         #endregion
@@ -468,8 +469,10 @@ namespace WinBird
 
         private void listFriends_ClientSizeChanged(object sender, EventArgs e)
         {
-            // At Width 250 the title column gets 250-0-30-25 = 195.
-            this.friends_titleColumn.Width = this.listFriends.Width - friends_idColumn.Width - friends_viewColumn.Width - 25;
+            // At Width 250 the title column gets 250-0-30-25 = 195. The columns are made after
+            // InitializeComponent, whose scaling to the screen's font already resizes the table.
+            if (this.friends_titleColumn != null)
+                this.friends_titleColumn.Width = this.listFriends.Width - friends_idColumn.Width - friends_viewColumn.Width - 25;
         }
         #endregion
 
@@ -634,8 +637,10 @@ namespace WinBird
         private void listAudio_ClientSizeChanged(object sender, EventArgs e)
         {
             // The title column takes the remaining width. At Width 758 this is
-            // 758-50-70-105-30-60-50 = 393.
-            this.audio_titleColumn.Width = this.listAudio.Width - audio_numColumn.Width - audio_playingColumn.Width - audio_durationColumn.Width - audio_buttonColumn.Width - audio_progressColumn.Width - 50;
+            // 758-50-70-105-30-60-50 = 393. Skipped while InitializeComponent scales the form,
+            // before the columns are made.
+            if (this.audio_titleColumn != null)
+                this.audio_titleColumn.Width = this.listAudio.Width - audio_numColumn.Width - audio_playingColumn.Width - audio_durationColumn.Width - audio_buttonColumn.Width - audio_progressColumn.Width - 50;
         }
 
         private void listAudio_CellDoubleClick(object sender, XPTable.Events.CellMouseEventArgs e)

@@ -1,0 +1,9 @@
+namespace Brivaro
+{
+	/// <summary>
+	/// Created by MainForm; nothing calls a member of it.
+	/// </summary>
+	public class Update
+	{
+	}
+}
