@@ -146,7 +146,10 @@ namespace WinBird
             catch { }
 
             this.uBass.Close();
-            System.Windows.Forms.Application.Exit();
+            // Application.Exit closes the form again, with ApplicationExitCall; under Mono it
+            // raises this event again, and calling Exit from there again never ends.
+            if (e.CloseReason != CloseReason.ApplicationExitCall)
+                System.Windows.Forms.Application.Exit();
         }
         #endregion
 

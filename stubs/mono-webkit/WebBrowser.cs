@@ -1,13 +1,14 @@
 // Stand-in for the browser engine that Mono's WebBrowser loads when MONO_BROWSER_ENGINE=webkit.
-// It draws nothing: Navigation.Go fetches the address, follows its redirects and raises the load
-// events; Document gives the final address and the text of the page's body. Every other member
-// throws NotSupportedException.
+// It draws nothing: Navigation.Go fetches the address in the background, follows its redirects
+// and raises the load events on the calling thread; Document gives the final address and the
+// text of the page's body. Every other member throws NotSupportedException.
 using System;
 using System.IO;
 using System.Net;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Mono.WebBrowser;
 using Mono.WebBrowser.DOM;
 
@@ -48,12 +49,24 @@ namespace Mono.WebKit
             get { return Stub<INavigation>.Make((name, args) => name == "Go" && args.Length == 1 && args[0] is string ? Go((string)args[0]) : name == "Reload" ? null : Stub<INavigation>.Unsupported); }
         }
 
-        // Fetches the address, following redirects by hand as a browser does: each Location is
-        // resolved against the current address and keeps its #fragment.
+        // Fetches the address in the background, as a browser does, following redirects by hand:
+        // each Location is resolved against the current address and keeps its #fragment. The
+        // load events come back on the calling thread.
         object Go(string address)
         {
-            Uri current = new Uri(address);
-            text = "";
+            SynchronizationContext caller = SynchronizationContext.Current ?? new SynchronizationContext();
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                string body;
+                Uri final = Fetch(new Uri(address), out body);
+                caller.Post(delegate { Finish(final.ToString(), body); }, null);
+            });
+            return null;
+        }
+
+        static Uri Fetch(Uri current, out string body)
+        {
+            body = "";
             try
             {
                 for (int hops = 0; hops < 20; hops++)
@@ -63,30 +76,34 @@ namespace Mono.WebKit
                     using (HttpWebResponse response = Response(request))
                     {
                         string location = response.Headers["Location"];
-                        if ((int)response.StatusCode / 100 == 3 && location != null)
+                        if ((int)response.StatusCode / 100 != 3 || location == null)
                         {
-                            Uri next = new Uri(current, location);
-                            current = next.Fragment == "" && current.Fragment != "" ? new Uri(next.GetLeftPart(UriPartial.Query) + current.Fragment) : next;
-                            continue;
+                            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                                body = BodyText(reader.ReadToEnd());
+                            break;
                         }
-                        using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-                            text = BodyText(reader.ReadToEnd());
-                        break;
+                        Uri next = new Uri(current, location);
+                        current = next.Fragment == "" && current.Fragment != "" ? new Uri(next.GetLeftPart(UriPartial.Query) + current.Fragment) : next;
                     }
                 }
             }
             catch (WebException)
             {
-                text = "";
+                body = "";
             }
-            url = current.ToString();
+            return current;
+        }
+
+        void Finish(string address, string body)
+        {
+            url = address;
+            text = body;
             if (LoadStarted != null)
                 LoadStarted(this, new LoadStartedEventArgs(url, ""));
             if (LoadCommited != null)
                 LoadCommited(this, new LoadCommitedEventArgs(url));
             if (LoadFinished != null)
                 LoadFinished(this, new LoadFinishedEventArgs(url));
-            return null;
         }
 
         static HttpWebResponse Response(HttpWebRequest request)
