@@ -18,7 +18,7 @@ namespace WinBird.Tests
     /// <summary>
     /// The program as a user runs it: the stand-in server on a free port, Api.opt[1] pointed at it
     /// as Program does, and a MainForm shown and signed in. Message boxes are answered from a
-    /// timer (from Answers, else OK/No) and their texts kept in Boxes.
+    /// timer (from Answers, else OK/No) and their texts kept in Boxes; the folder dialog is accepted.
     /// </summary>
     sealed class App : IDisposable
     {
@@ -62,8 +62,14 @@ namespace WinBird.Tests
 
         void AnswerBoxes()
         {
-            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList())
             {
+                // The folder dialog: OK keeps the folder set before it opened.
+                if (box.GetType().Name != "MessageBoxForm")
+                {
+                    box.DialogResult = DialogResult.OK;
+                    continue;
+                }
                 Boxes.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
                 box.DialogResult = Answers.Count > 0 ? Answers.Dequeue() : box.Controls.OfType<Button>().Any(b => b.DialogResult == DialogResult.No) ? DialogResult.No : DialogResult.OK;
             }
