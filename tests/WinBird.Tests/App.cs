@@ -56,8 +56,10 @@ namespace WinBird.Tests
             boxes.Start();
             Form = new MainForm();
             Form.Show();
-            if (signIn)
-                Pump(() => Get<Panel>("panelMain").Visible && !Get<Thread>("threadAudio").IsAlive && !Get<Thread>("threadFriends").IsAlive);
+            if (!signIn)
+                return;
+            Pump(() => Get<Panel>("panelMain").Visible && !Get<Thread>("threadAudio").IsAlive && !Get<Thread>("threadFriends").IsAlive);
+            Assert.Empty(Boxes);
         }
 
         void AnswerBoxes()

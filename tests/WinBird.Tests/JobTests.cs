@@ -227,7 +227,7 @@ namespace WinBird.Tests
                 Assert.Equal("Авторизация - WinBird v1.0.0", app.Form.Text);
                 Assert.True(app.Get<Panel>("panelAuth").Visible);
                 Assert.False(app.Get<Panel>("panelMain").Visible);
-                App.Pump(() => app.Server("getProfiles", "error_code", null, null, token)[0][0] == "5");
+                App.Pump(() => app.Server("getProfiles", "user", new[] { "uid" }, null, token).Length == 0);
             }
         }
 
