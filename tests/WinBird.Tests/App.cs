@@ -55,16 +55,25 @@ namespace WinBird.Tests
             boxes.Tick += delegate { AnswerBoxes(); };
             boxes.Start();
             Form = new MainForm();
-            Form.Show();
-            if (!signIn)
-                return;
-            Pump(() => Get<Panel>("panelMain").Visible && !Get<Thread>("threadAudio").IsAlive && !Get<Thread>("threadFriends").IsAlive);
-            Assert.Empty(Boxes);
+            try
+            {
+                Form.Show();
+                if (signIn)
+                {
+                    Pump(() => Get<Panel>("panelMain").Visible && !Get<Thread>("threadAudio").IsAlive && !Get<Thread>("threadFriends").IsAlive);
+                    Assert.Empty(Boxes);
+                }
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         void AnswerBoxes()
         {
-            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList())
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !(f is MainForm)).ToList())
             {
                 // The folder dialog: OK keeps the folder set before it opened.
                 if (box.GetType().Name != "MessageBoxForm")
