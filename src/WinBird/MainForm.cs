@@ -472,8 +472,8 @@ namespace WinBird
 
         private void listFriends_ClientSizeChanged(object sender, EventArgs e)
         {
-            // At Width 250 the title column gets 250-0-30-25 = 195. The columns are made after
-            // InitializeComponent, whose scaling to the screen's font already resizes the table.
+            // At Width 250 the title column gets 250-0-30-25 = 195. Skipped while
+            // InitializeComponent scales the form, before the columns are made.
             if (this.friends_titleColumn != null)
                 this.friends_titleColumn.Width = this.listFriends.Width - friends_idColumn.Width - friends_viewColumn.Width - 25;
         }
