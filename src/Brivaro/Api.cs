@@ -66,13 +66,13 @@ namespace Brivaro
 		}
 
 		public Uri urlLogin {
-			get { return new Uri("http://" + opt[1] + "/oauth/authorize?client_id="+opt[0]+"&scope="+opt[2]+"&redirect_uri=http://"+opt[1]+"/"+opt[3]+"&display="+opt[4]+"&response_type="+opt[5]); }
+			get { return new Uri("https://" + opt[1] + "/oauth/authorize?client_id="+opt[0]+"&scope="+opt[2]+"&redirect_uri=https://"+opt[1]+"/"+opt[3]+"&display="+opt[4]+"&response_type="+opt[5]); }
 			set { urllogin = value; }
 		}
 
 		public Uri urlLogout
 		{
-			get { return new Uri("http://" + opt[1] + "/oauth/logout/?success_url=client_id=" + opt[0] + "&scope=" + opt[2] + "&redirect_uri=http://" + opt[1] + "/" + opt[3] + "&display=" + opt[4] + "&response_type=" + opt[5]); }
+			get { return new Uri("https://" + opt[1] + "/oauth/logout/?success_url=client_id=" + opt[0] + "&scope=" + opt[2] + "&redirect_uri=https://" + opt[1] + "/" + opt[3] + "&display=" + opt[4] + "&response_type=" + opt[5]); }
 			set { urllogout = value; }
 		}
 		public Array[] getApi(string method, string elem, string[] fields = null, string[,] param = null)
@@ -95,7 +95,7 @@ namespace Brivaro
 				// Length of a two-dimensional array counts every cell, so halving it gives the
 				// number of name/value rows.
 				for (int i = 0; i < param.Length/2; i++){
-					par += param[i, 0] + "=" + param[i, 1] + "&";
+					par += param[i, 0] + "=" + Uri.EscapeDataString(param[i, 1]) + "&";
 				}
 			}
 
@@ -112,6 +112,8 @@ namespace Brivaro
 			catch (Exception)
 			{
 				err.setError("Ошибка при получении данных", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				// No answer: the previous call's document must not stand in for it.
+				return new Array[0];
 			}
 
 			// Получаем список требуемых тегов

@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 """Stand-in for the social network's API and sign-in server, written from the calls in Api.cs and
-MainForm.cs. It serves the sign-in pages over http and the XML methods over https on one port,
+MainForm.cs. It serves the sign-in pages and the XML methods over https (and http) on one port,
 from data.json kept in memory (add and delete change it until the server stops).
 
     server.py [--port PORT] [--deny]    (--deny: the sign-in refuses)
@@ -122,7 +122,7 @@ class Handler(BaseHTTPRequestHandler):
         q = parse_qs(url.query)
         path = url.path
         if path == "/oauth/authorize":
-            redirect = q.get("redirect_uri", ["http://%s/blank.html" % self.headers["Host"]])[0]
+            redirect = q.get("redirect_uri", ["https://%s/blank.html" % self.headers["Host"]])[0]
             if DENY:
                 fragment = "error=access_denied&error_reason=user_denied&error_description=User%20denied%20your%20request"
             else:

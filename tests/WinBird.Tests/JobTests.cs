@@ -25,6 +25,8 @@ namespace WinBird.Tests
             {
                 Assert.Equal("Alex Morozov - WinBird v1.0.0", app.Form.Text);
                 Assert.False(app.Get<Panel>("panelAuth").Visible);
+                // The token came back over an encrypted connection.
+                Assert.Equal("https", app.Get<WebBrowser>("webBrowser_Auth").Url.Scheme);
                 Assert.Empty(app.Boxes);
             }
         }
@@ -120,9 +122,14 @@ namespace WinBird.Tests
             {
                 app.Get<TextBox>("boxSearch").Text = "BLUE";
                 app.Call("boxSearch_KeyPress", null, new KeyPressEventArgs('\r'));
-                Assert.Equal(new[] { "Blue Harbor - Slow River", "Blue Harbor - Harbor Lights" }, app.Texts("listAudio", 3));
-                Assert.Equal(new[] { "1", "2" }, app.Table("listAudio").TableModel.Rows.Select(r => r.Cells[0].Tag.ToString()));
+                Assert.Equal(new[] { "Blue Harbor - Slow River", "Blue Harbor - Harbor Lights", "Blue & Grey - Evening Bells" }, app.Texts("listAudio", 3));
+                Assert.Equal(new[] { "1", "2", "7" }, app.Table("listAudio").TableModel.Rows.Select(r => r.Cells[0].Tag.ToString()));
                 Assert.All(app.Texts("listAudio", 5), button => Assert.Equal("+", button));
+
+                // The query goes whole, "&" and all.
+                app.Get<TextBox>("boxSearch").Text = "blue & grey";
+                app.Call("boxSearch_KeyPress", null, new KeyPressEventArgs('\r'));
+                Assert.Equal(new[] { "Blue & Grey - Evening Bells" }, app.Texts("listAudio", 3));
             }
         }
 

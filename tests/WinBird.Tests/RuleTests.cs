@@ -30,16 +30,21 @@ namespace WinBird.Tests
                 Assert.Equal("5", app.Server("getProfiles", "error_code", null, null, "forged")[0][0]);
 
                 // A command refused makes the list say so and keep its rows.
+                string token = app.Get<Brivaro.Api>("api").AccessToken;
                 app.Get<Brivaro.Api>("api").AccessToken = "forged";
                 XPTable.Models.RowCollection rows = app.Table("listAudio").TableModel.Rows;
                 app.Call("listAudio_CellButtonClicked", null, new XPTable.Events.CellButtonEventArgs(rows[0].Cells[5], 0, 5));
                 Assert.Equal(new[] { "Ошибка при инициализации команды" }, app.Boxes);
                 Assert.Equal(5, rows.Count);
 
-                // No server: the call says so.
+                // No server, right after a deletion: the call says so and the row stays.
+                app.Get<Brivaro.Api>("api").AccessToken = token;
+                app.Call("listAudio_CellButtonClicked", null, new XPTable.Events.CellButtonEventArgs(rows[0].Cells[5], 0, 5));
+                Assert.Equal(4, rows.Count);
                 Brivaro.Api.opt[1] = "127.0.0.1:1";
-                app.Server("getProfiles", "user", new[] { "uid" }, null);
+                app.Call("listAudio_CellButtonClicked", null, new XPTable.Events.CellButtonEventArgs(rows[0].Cells[5], 0, 5));
                 Assert.Equal("Ошибка при получении данных", app.Boxes.Last());
+                Assert.Equal(4, rows.Count);
             }
         }
 
