@@ -364,7 +364,7 @@ namespace WinBird
                 {
                     // Only "1" rows are reset to offline. "0" is already offline, and "2" marks
                     // the pinned owner row from menuViewFriends, which keeps its state. Friends in
-                    // the online response are then set back to "1".
+                    // the online response, but for that row, are then set back to "1".
                     if (r.Cells[2].Text != "0" && r.Cells[2].Text != "2")
                     {
                         r.Cells[2].Text = "0";
@@ -376,7 +376,7 @@ namespace WinBird
                 {
                     foreach (string[] item in xml)
                     {
-                        if (r.Tag.ToString() == item[0])
+                        if (r.Tag.ToString() == item[0] && r.Cells[2].Text != "2")
                         {
                             r.Cells[2].Text = "1";
                             r.Cells[1].ForeColor = Color.LightGreen;
@@ -811,7 +811,9 @@ namespace WinBird
             }
             else
             {
-                if (this.checkShuffle.Checked)
+                // A draw needs two tracks at least: with none Next would throw, with one the bump
+                // would pass the end.
+                if (this.checkShuffle.Checked && this.listAudio.TableModel.Rows.Count > 1)
                 {
                     int _new = r.Next(0, this.listAudio.TableModel.Rows.Count - 1);
                     this.currentIndex = _new != this.currentIndex ? _new : _new + 1;
@@ -933,7 +935,7 @@ namespace WinBird
         {
             try
             {
-                if (e.KeyChar.Equals('\r') && this.boxSearch.Text != "Поиск")
+                if (e.KeyChar.Equals('\r') && this.boxSearch.Text != "Поиск музыки" && this.boxSearch.Text != "")
                 {
                     this.listFriends.Cursor = Cursors.WaitCursor;
                     this.listAudio.TableModel.Rows.Clear();
@@ -1084,9 +1086,9 @@ namespace WinBird
         {
             string fileTitle = this.listAudio.TableModel.Rows[int.Parse(e.UserState.ToString())].Cells[1].Text + ".mp3";
             System.IO.FileInfo fi = new System.IO.FileInfo(this.saveDownload.SelectedPath + "\\" + fileTitle + ".tmp");
-            // The file is renamed only if the temporary file exists. Otherwise the progress is
-            // reset to 0.
-            if (fi.Exists)
+            // The file is renamed only if the download ended without error or cancel and the
+            // temporary file exists. Otherwise the progress is reset to 0.
+            if (e.Error == null && !e.Cancelled && fi.Exists)
             {
                 fi.MoveTo(this.saveDownload.SelectedPath + "\\" + fileTitle);
                 this.listAudio.TableModel.Rows[int.Parse(e.UserState.ToString())].Cells[6].Data = 100;
@@ -1225,6 +1227,8 @@ namespace WinBird
             // Сброс настроек авторизации
             api.AccessToken = "";
             api.UserID = -1;
+            // The online poller ends with the session; Init starts a new one at the next sign-in.
+            this.threadOnlineFriends.Abort();
 
             // Сброс настроек авторизации в Web-Документе
             this.webBrowser_Auth.Navigate(api.urlLogout);

@@ -212,12 +212,16 @@ namespace WinBird.Tests
                 Directory.CreateDirectory(dir);
                 app.Get<FolderBrowserDialog>("saveDownload").SelectedPath = dir;
                 app.Get<CheckBox>("checkBoxSelectAll").Checked = true;
+                // A track deleted elsewhere meanwhile fails to download: it is not saved.
+                app.Server("audio.delete", "response", null, new[,] { { "aid", "105" }, { "oid", "1" } });
                 app.Call("buttonDownload_Click", null, null);
                 XPTable.Models.RowCollection rows = app.Table("listAudio").TableModel.Rows;
-                App.Pump(() => rows.All(r => Equals(r.Cells[6].Data, 100)));
-                foreach (string aid in new[] { "101", "102", "103", "104", "105" })
+                App.Pump(() => rows.Take(4).All(r => Equals(r.Cells[6].Data, 100)));
+                app.Wait(1000);
+                Assert.Equal(0, rows[4].Cells[6].Data);
+                foreach (string aid in new[] { "101", "102", "103", "104" })
                     Assert.Equal(app.Download("/audio/" + aid + ".wav"), File.ReadAllBytes(Path.Combine(dir, aid + ".mp3")));
-                Assert.Equal(5, Directory.GetFiles(dir).Length);
+                Assert.False(File.Exists(Path.Combine(dir, "105.mp3")));
                 Directory.Delete(dir, true);
             }
         }
@@ -228,6 +232,7 @@ namespace WinBird.Tests
             using (App app = new App())
             {
                 string token = app.Get<Brivaro.Api>("api").AccessToken;
+                Thread poller = app.Get<Thread>("threadOnlineFriends");
                 app.Answers.Enqueue(DialogResult.Yes);
                 app.Call("buttonLogout_Click", null, null);
                 Assert.Equal("Вы точно хотите выйти из профиля?", app.Boxes.Single());
@@ -235,6 +240,12 @@ namespace WinBird.Tests
                 Assert.True(app.Get<Panel>("panelAuth").Visible);
                 Assert.False(app.Get<Panel>("panelMain").Visible);
                 App.Pump(() => app.Server("getProfiles", "user", new[] { "uid" }, null, token).Length == 0);
+                App.Pump(() => !poller.IsAlive);
+
+                // Signing in again on the page starts the online poller again.
+                app.Get<WebBrowser>("webBrowser_Auth").Navigate(app.Get<Brivaro.Api>("api").urlLogin);
+                App.Pump(() => app.Get<Panel>("panelMain").Visible);
+                Assert.True(app.Get<Thread>("threadOnlineFriends").IsAlive);
             }
         }
 
