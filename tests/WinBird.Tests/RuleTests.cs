@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -30,19 +31,21 @@ namespace WinBird.Tests
                 Assert.Equal("5", app.Server("getProfiles", "error_code", null, null, "forged")[0][0]);
 
                 // A command refused makes the list say so and keep its rows.
-                string token = app.Get<Brivaro.Api>("api").AccessToken;
-                app.Get<Brivaro.Api>("api").AccessToken = "forged";
+                Brivaro.Api api = app.Get<Brivaro.Api>("api");
+                string token = api.AccessToken;
+                api.AccessToken = "forged";
                 XPTable.Models.RowCollection rows = app.Table("listAudio").TableModel.Rows;
-                app.Call("listAudio_CellButtonClicked", null, new XPTable.Events.CellButtonEventArgs(rows[0].Cells[5], 0, 5));
+                Action pressFirstButton = () => app.Call("listAudio_CellButtonClicked", null, new XPTable.Events.CellButtonEventArgs(rows[0].Cells[5], 0, 5));
+                pressFirstButton();
                 Assert.Equal(new[] { "Ошибка при инициализации команды" }, app.Boxes);
                 Assert.Equal(5, rows.Count);
 
                 // No server, right after a deletion: the call says so and the row stays.
-                app.Get<Brivaro.Api>("api").AccessToken = token;
-                app.Call("listAudio_CellButtonClicked", null, new XPTable.Events.CellButtonEventArgs(rows[0].Cells[5], 0, 5));
+                api.AccessToken = token;
+                pressFirstButton();
                 Assert.Equal(4, rows.Count);
                 Brivaro.Api.opt[1] = "127.0.0.1:1";
-                app.Call("listAudio_CellButtonClicked", null, new XPTable.Events.CellButtonEventArgs(rows[0].Cells[5], 0, 5));
+                pressFirstButton();
                 Assert.Equal("Ошибка при получении данных", app.Boxes.Last());
                 Assert.Equal(4, rows.Count);
             }
