@@ -885,14 +885,14 @@ namespace WinBird
                             // After a row is removed, every later row shifts up. The button Tag
                             // and the number column are rewritten so that Tag equals the new row
                             // index and numbering stays 1-based with no gaps.
-                            int __cell = 0;
-                            int __id = 1;
+                            int rowIndex = 0;
+                            int number = 1;
                             foreach (XPTable.Models.Row r in this.listAudio.TableModel.Rows)
                             {
-                                r.Cells[5].Tag = __cell;
-                                r.Cells[0].Data = __id;
-                                __cell++;
-                                __id++;
+                                r.Cells[5].Tag = rowIndex;
+                                r.Cells[0].Data = number;
+                                rowIndex++;
+                                number++;
                             }
                         }
                     }
