@@ -734,8 +734,8 @@ namespace WinBird
                     // draw equal to the current index is bumped by one. For example, with Count 5,
                     // current 2 and a draw of 2, the next index is 3; the wrap check below covers
                     // any overshoot.
-                    int _new = r.Next(0, this.listAudio.TableModel.Rows.Count - 1);
-                    this.currentIndex = _new != this.currentIndex ? _new : _new + 1;
+                    int drawn = r.Next(0, this.listAudio.TableModel.Rows.Count - 1);
+                    this.currentIndex = drawn != this.currentIndex ? drawn : drawn + 1;
                 }
                 else
                 {
@@ -757,8 +757,8 @@ namespace WinBird
                 {
                     // Same draw as in Next, but a repeat is moved back by one. A result of -1 is
                     // clamped to 0 below.
-                    int _new = r.Next(0, this.listAudio.TableModel.Rows.Count - 1);
-                    this.currentIndex = _new != this.currentIndex ? _new : _new - 1;
+                    int drawn = r.Next(0, this.listAudio.TableModel.Rows.Count - 1);
+                    this.currentIndex = drawn != this.currentIndex ? drawn : drawn - 1;
                 }
                 else
                 {
@@ -815,8 +815,8 @@ namespace WinBird
                 // would pass the end.
                 if (this.checkShuffle.Checked && this.listAudio.TableModel.Rows.Count > 1)
                 {
-                    int _new = r.Next(0, this.listAudio.TableModel.Rows.Count - 1);
-                    this.currentIndex = _new != this.currentIndex ? _new : _new + 1;
+                    int drawn = r.Next(0, this.listAudio.TableModel.Rows.Count - 1);
+                    this.currentIndex = drawn != this.currentIndex ? drawn : drawn + 1;
                 }
                 this.Play(this.currentIndex);
             }
