@@ -1140,11 +1140,10 @@ namespace WinBird
             {
                 if (m.Success)
                 {
-                    GroupCollection grp = m.Groups;
-                    string sz1 = grp[1].Value;
-                    string sz2 = grp[2].Value;
+                    string name = m.Groups[1].Value;
+                    string value = m.Groups[2].Value;
 
-                    switch (sz1)
+                    switch (name)
                     {
                         case "error":
                             {
@@ -1171,15 +1170,15 @@ namespace WinBird
                             }
                         case "access_token":
                             {
-                                this.api.AccessToken = sz2;
+                                this.api.AccessToken = value;
                                 break;
                             }
                         case "user_id":
                             {
-                                this.api.UserID = int.Parse(sz2);
+                                this.api.UserID = int.Parse(value);
                                 // homeUserID keeps the signed-in user. UserID changes whenever a
                                 // friend's audio is viewed.
-                                this.api.homeUserID = int.Parse(sz2);
+                                this.api.homeUserID = int.Parse(value);
                                 break;
                             }
                     }
