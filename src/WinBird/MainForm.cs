@@ -327,7 +327,7 @@ namespace WinBird
                     if (api.UserID == int.Parse(item[0]))
                         this.listFriends.TableModel.Rows[i].Cells[0].Text = "4";
 
-                    this.listFriends.TableModel.Rows[i].Cells[0].Font = new Font("Webdings", 20.25f, FontStyle.Regular ,GraphicsUnit.Point, ((byte)(2)));
+                    this.listFriends.TableModel.Rows[i].Cells[0].Font = new Font("Webdings", 20.25f, FontStyle.Regular ,GraphicsUnit.Point, 2);
 
                     i++;
                 }
@@ -459,7 +459,7 @@ namespace WinBird
                 if (api.UserID == item_tag)
                     this.listFriends.TableModel.Rows[0].Cells[0].Text = "4";
 
-                this.listFriends.TableModel.Rows[0].Cells[0].Font = new Font("Webdings", 20.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(2)));
+                this.listFriends.TableModel.Rows[0].Cells[0].Font = new Font("Webdings", 20.25f, FontStyle.Regular, GraphicsUnit.Point, 2);
                 this.listFriends.TableModel.Rows[0].ForeColor = Color.LemonChiffon;
 
                 getFriends(item_tag, false);
@@ -556,7 +556,7 @@ namespace WinBird
                         if (int.Parse(item[0]) == currentID)
                             this.listAudio.TableModel.Rows[i].Cells[2].Text = "4";
                     }
-                    this.listAudio.TableModel.Rows[i].Cells[2].Font = new Font("Webdings", 20.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(2)));
+                    this.listAudio.TableModel.Rows[i].Cells[2].Font = new Font("Webdings", 20.25f, FontStyle.Regular, GraphicsUnit.Point, 2);
 
                     num++;
                     i++;
@@ -966,7 +966,7 @@ namespace WinBird
                             if (int.Parse(item[0]) == currentID)
                                 this.listAudio.TableModel.Rows[i].Cells[2].Text = "4";
                         }
-                        this.listAudio.TableModel.Rows[i].Cells[2].Font = new Font("Webdings", 20.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(2)));
+                        this.listAudio.TableModel.Rows[i].Cells[2].Font = new Font("Webdings", 20.25f, FontStyle.Regular, GraphicsUnit.Point, 2);
 
                         num++;
                         i++;
@@ -1112,7 +1112,7 @@ namespace WinBird
         {
             this.webBrowser_Auth.Visible = true;
 
-            string str = this.webBrowser_Auth.Url.Fragment.ToString();
+            string str = this.webBrowser_Auth.Url.Fragment;
             // Captures access_token, error, code and user_id pairs from the redirect fragment.
             // Each value runs up to the next '&'.
             Regex reg = new Regex(@"(access_token|error|code|user_id)=([^&]+)");
@@ -1245,7 +1245,7 @@ namespace WinBird
         {
             AppVersionFull = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString().Split(new char[] { ',', '.' });
             AppVersion = AppVersionFull[0] + "." + AppVersionFull[1] + "." + AppVersionFull[2] + (AppVersionFull[3] != "0" ? ("." + AppVersionFull[3]) : "");
-            AppName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name.ToString();
+            AppName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
             AppTitle = AppName + " v" + AppVersion;
         }
     }
